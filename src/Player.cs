@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Player : MonoBehaviour
+{
+
+
+
+    void Start()
+    {
+        
+    }
+
+
+
+   
+    void Update()
+    {
+        
+    }
+}
