@@ -112,8 +112,6 @@ public class OnBulletHit : NetworkBehaviour
     void Update()
     {
 
-        if (!IsOwner) return;
-
         if (PublicVariables.teamChosen && p1KillsText == null && GameObject.Find("Canvas") != null)
         {
             p1KillsText = GameObject.Find("/Canvas/p1Points").GetComponent<TextMeshProUGUI>();
@@ -121,6 +119,8 @@ public class OnBulletHit : NetworkBehaviour
             p3KillsText = GameObject.Find("/Canvas/p3Points").GetComponent<TextMeshProUGUI>();
             p4KillsText = GameObject.Find("/Canvas/p4Points").GetComponent<TextMeshProUGUI>();
         }
+
+        if (!IsOwner) return;
 
         if (hitScreen.GetComponent<Image>().color.a > 0)
         {
@@ -136,8 +136,9 @@ public class OnBulletHit : NetworkBehaviour
 
 
     [ClientRpc]
-    private void UpdateKillsClientRpc(ulong clientId, string bulletName, int player_Team)
+    public void UpdateKillsClientRpc(ulong clientId, string bulletName, int player_Team)
     {
+        bulletName = bulletName.Replace(" Rifle", "").Replace(" AWP", "");
         if (player_Team == 1) 
         {
             PublicVariables.team1Alive = Convert.ToInt32(PublicVariables.blackAliveCountText.text);

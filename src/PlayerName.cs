@@ -32,12 +32,11 @@ public class PlayerName : MonoBehaviour
                 }
 
                 GetComponent<TextMeshProUGUI>().text = pd.name;
+                readFunction = true;
 
                 
             }
         }
-
-        readFunction = true;
     }
 
     void Update()

@@ -112,7 +112,7 @@ public class PlayerVariables : NetworkBehaviour
         if (IsOwner)
         {
 
-            GameObject.Find("Main Camera").SetActive(false);
+            GameObject.Find("Main Camera")?.SetActive(false);
             myPlayerId = OwnerClientId;
             player_Name = PublicVariables.m_name;
             player_Team = PublicVariables.team;
@@ -121,6 +121,7 @@ public class PlayerVariables : NetworkBehaviour
             playerData.clientId = OwnerClientId;
             playerData.name = player_Name;
             playerData.team = player_Team;
+            playerData.IsOwner = true;
 
             if (!PublicVariables.playersList.Contains(playerData))
             {
@@ -144,6 +145,7 @@ public class PlayerVariables : NetworkBehaviour
 
 
             transform.GetChild(0).GetChild(0).gameObject.GetComponent<Camera>().enabled = true;
+            PublicVariables.currentCamera = transform.GetChild(0).GetChild(0).gameObject.GetComponent<Camera>();
             transform.GetChild(0).GetChild(0).gameObject.GetComponent<AudioListener>().enabled = true;
             transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
             transform.GetChild(0).GetChild(0).gameObject.SetActive(true);

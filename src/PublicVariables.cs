@@ -303,6 +303,7 @@ public class PublicVariables : NetworkBehaviour
         {
         	foreach (var p in playersList)
         	{
+                GetPlayerNamesClientRpc(p.clientId, p.name, p.team, clientId);
             }
 
         };

@@ -537,6 +537,7 @@ public class ServerRpcs : NetworkBehaviour
     {
         if (!IsServer) { return; }
             ShowKillImageClientRpc(bulletId, clientId, bulletName, corpseName);
+        GameObject.Find("player" + (clientId + 1)).GetComponent<OnBulletHit>().UpdateKillsClientRpc(clientId, bulletName, player_Team);
     }
     [ClientRpc]
     void ShowKillImageClientRpc(ulong bulletId, ulong corpseId, string bulletName, string corpseName)
