@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
 using Unity.Services.Authentication;
@@ -87,12 +88,12 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void JoinCodeJoinsThatAllocation()
+    public async Task JoinCodeJoinsThatAllocation()
     {
         // The host's machine makes the allocation and tells its code.
-        AuthenticationService.Instance.SignInAnonymouslyAsync().Wait();
-        Allocation allocation = RelayService.Instance.CreateAllocationAsync(3).Result;
-        string code = RelayService.Instance.GetJoinCodeAsync(allocation.AllocationId).Result;
+        await AuthenticationService.Instance.SignInAnonymouslyAsync();
+        Allocation allocation = await RelayService.Instance.CreateAllocationAsync(3);
+        string code = await RelayService.Instance.GetJoinCodeAsync(allocation.AllocationId);
 
         Play("type /MenuCanvas/NamePanel/NameInput bob", "click /MenuCanvas/NamePanel/Continue",
             "type /MenuCanvas/MainMenu/JoinCode " + code, "click /MenuCanvas/MainMenu/Join");
