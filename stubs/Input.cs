@@ -6,14 +6,11 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None,
         Return,
-        Space,
         LeftControl,
         A, C, D, E, P, R, S, W,
         Mouse0,
-        Mouse1,
-        Mouse2
+        Mouse1
     }
 
     public static class Input

@@ -154,11 +154,6 @@ namespace UnityEngine
         {
             return N.Vector3.Transform(v, q);
         }
-
-        public override string ToString()
-        {
-            return eulerAngles.ToString();
-        }
     }
 
     public struct Color

@@ -39,7 +39,6 @@ namespace Unity.Services.Relay.Models
     public class Allocation
     {
         public Guid AllocationId;
-        public int MaxConnections;
     }
 
     public class JoinAllocation
@@ -75,7 +74,7 @@ namespace Unity.Services.Relay
         public Task<Allocation> CreateAllocationAsync(int maxConnections, string region = null)
         {
             CheckSignedIn();
-            var allocation = new Allocation { AllocationId = Guid.NewGuid(), MaxConnections = maxConnections };
+            var allocation = new Allocation { AllocationId = Guid.NewGuid() };
             allocations.Add(allocation);
             return Task.FromResult(allocation);
         }
