@@ -60,11 +60,11 @@ namespace UnityEngine
         public AnimationClip clip;
     }
 
-    // Play switches to a state at once; the state's clip is named as the state.
+    // Play switches to a state at once; the state's clip is named as the state. Triggers lead
+    // nowhere: there is no state machine.
     public class Animator : Behaviour
     {
         public string state = "";
-        public string lastTrigger;
 
         public void Play(string stateName)
         {
@@ -73,7 +73,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -105,8 +104,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public Vector3[] positions = new Vector3[2];
-        public float startWidth;
-        public float endWidth;
 
         public void SetPositions(Vector3[] newPositions)
         {
@@ -120,8 +117,6 @@ namespace UnityEngine
 
         public void SetWidth(float start, float end)
         {
-            startWidth = start;
-            endWidth = end;
         }
     }
 }
