@@ -1,6 +1,6 @@
 /*
  * Builds in code what Unity would load from the project's scenes and prefabs: MenuScene, the game
- * scene (ArenaScene and BombDefuseScene alike) and its prefabs, with the names, hierarchy and
+ * scene (ArenaScene, and BombDefuseScene with the warmup, round timers and bomb) and its prefabs, with the names, hierarchy and
  * wiring that the scripts look up. Placeholders only: no art.
  */
 using System.Reflection;
@@ -23,8 +23,8 @@ public static class Scenes
     public static void Start()
     {
         SceneManager.Register("MenuScene", BuildMenu);
-        SceneManager.Register("ArenaScene", BuildGame);
-        SceneManager.Register("BombDefuseScene", BuildGame);
+        SceneManager.Register("ArenaScene", () => BuildGame(false));
+        SceneManager.Register("BombDefuseScene", () => BuildGame(true));
         SceneManager.LoadScene("MenuScene");
         Engine.Frame();
     }
@@ -118,7 +118,7 @@ public static class Scenes
         changer.cursorImage.gameObject.AddComponent<HideMouseCursor>();
     }
 
-    static void BuildGame()
+    static void BuildGame(bool bombDefusal)
     {
         var black = new Material { name = "Black" };
         var white = new Material { name = "White" };
@@ -133,9 +133,6 @@ public static class Scenes
         engine.AddComponent<NetworkObject>();
         var vars = engine.AddComponent<PublicVariables>();
         var rpcs = engine.AddComponent<ServerRpcs>();
-        var networkBomb = engine.AddComponent<NetworkBomb>();
-        var warmup = engine.AddComponent<Warmup>();
-        var roundStart = engine.AddComponent<RoundStartTimer>();
         vars.team1Material = black;
         vars.team2Material = white;
         vars.m_Player = Player(black, white);
@@ -178,14 +175,7 @@ public static class Scenes
         vars.m_team1RoundCountText = Label("BlackRounds", canvas, "0");
         vars.m_team2RoundCountText = Label("WhiteRounds", canvas, "0");
         vars.m_roundEndTextObject = Label("RoundEnd", canvas, "", false).gameObject;
-        rpcs.warmupTimerText = Label("WarmupTimer", canvas, "", false);
-        warmup.roundStartTimer = rpcs.warmupTimerText.gameObject;
-        rpcs.timerText = Label("RoundStartTimer", canvas, "", false);
-        roundStart.roundStartTimer = rpcs.timerText.gameObject;
-        networkBomb.timerText = Label("BombTimer", canvas, "", false);
         vars.gameCode = Label("GameCode", canvas, "");
-        var barBackground = Add<Image>("DefuseBarBackground", canvas).gameObject;
-        var bar = Add<Image>("DefuseBar", barBackground).gameObject;
 
         var teams = Add("TeamCanvas", null);
         var whiteTeam = Add<WhiteTeam>("White", teams);
@@ -208,6 +198,25 @@ public static class Scenes
             }
         }
 
+        var ground = Add<BoxCollider>("Ground", null);
+        ground.gameObject.layer = LayerMask.NameToLayer("Ground");
+        ground.center = new Vector3(0, -0.1f, 0);
+        ground.size = new Vector3(100, 0.2f, 100);
+        if (!bombDefusal)
+        {
+            return;
+        }
+
+        var networkBomb = engine.AddComponent<NetworkBomb>();
+        var warmup = engine.AddComponent<Warmup>();
+        var roundStart = engine.AddComponent<RoundStartTimer>();
+        rpcs.warmupTimerText = Label("WarmupTimer", canvas, "", false);
+        warmup.roundStartTimer = rpcs.warmupTimerText.gameObject;
+        rpcs.timerText = Label("RoundStartTimer", canvas, "", false);
+        roundStart.roundStartTimer = rpcs.timerText.gameObject;
+        networkBomb.timerText = Label("BombTimer", canvas, "", false);
+        var barBackground = Add<Image>("DefuseBarBackground", canvas).gameObject;
+        var bar = Add<Image>("DefuseBar", barBackground).gameObject;
         var bomb = Add("Bomb", null);
         bomb.transform.position = new Vector3(0, 1, -17);
         rpcs.bombTransform = bomb.transform;
@@ -222,11 +231,6 @@ public static class Scenes
         defuse.defuseBar = bar;
         defuse.defuseBarBackground = barBackground;
         defuse.serverRpcs = rpcs;
-
-        var ground = Add<BoxCollider>("Ground", null);
-        ground.gameObject.layer = LayerMask.NameToLayer("Ground");
-        ground.center = new Vector3(0, -0.1f, 0);
-        ground.size = new Vector3(100, 0.2f, 100);
     }
 
     // A sound that plays as it appears; networked ones go after their delay.

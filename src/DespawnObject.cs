@@ -1,6 +1,6 @@
 /*
- * Removes this networked object from the network a set delay after it starts, but only on the
- * server instance that owns it.
+ * Removes this networked object from the network a set delay after it starts. Only the server
+ * despawns it, whoever owns it.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ public class DespawnObject : NetworkBehaviour
     IEnumerator Delay()
     {
         yield return new WaitForSeconds(delay);
-        if (IsSpawned && IsServer && IsOwner)
+        if (IsSpawned && IsServer)
         {
             this.GetComponent<NetworkObject>().Despawn();
         }

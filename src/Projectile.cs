@@ -121,7 +121,7 @@ public class Projectile : NetworkBehaviour
     IEnumerator DespawnObject()
     {
         yield return new WaitForSeconds(despawnTime);
-        if (IsServer && IsOwner)
+        if (IsServer)
         {
             GetComponent<NetworkObject>().Despawn();
         }

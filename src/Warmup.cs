@@ -1,7 +1,7 @@
 /*
  * Counts the warmup down while WarmupTimerIsRunning is set, showing the round start timer and
- * hiding the bomb timer text. When the count reaches zero, it hides the timer, pins the time at 0,
- * stops itself and starts RoundStartTimer.
+ * hiding the bomb timer text. When the count reaches zero, it hides the timer, marks the game as
+ * started, pins the time at 0, stops itself and starts RoundStartTimer.
  */
 using UnityEngine;
 
@@ -32,6 +32,7 @@ public class Warmup : MonoBehaviour
                 roundStartTimer.SetActive(false);
                 RoundStartTimer.RoundStartTimerIsRunning = true;
 
+                PublicVariables.gamestarted = true;
                 Debug.Log("Game started!");
                 timeRemaining = 0f;
                 WarmupTimerIsRunning = false;

@@ -196,12 +196,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
+        static System.Random random = new System.Random();
 
         public static float Range(float minInclusive, float maxInclusive)
         {

@@ -1,8 +1,9 @@
 // Stand-in for Unity Gaming Services: Core (UnityServices), Authentication (anonymous sign-in
-// that always succeeds) and Relay, which keeps its allocations in this process: each gets a random
-// join code, and a code it doesn't know is refused as the service refuses it.
+// that always succeeds) and Relay: each allocation gets a random join code, kept with its allocation
+// id in one file in the system's temp folder (a line a code), so that every console on this machine
+// reaches the same codes; a code it doesn't know is refused as the service refuses it.
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Unity.Services.Authentication;
@@ -59,8 +60,7 @@ namespace Unity.Services.Relay
     public class RelayService
     {
         public static RelayService Instance { get; } = new RelayService();
-        Dictionary<string, Allocation> byJoinCode = new Dictionary<string, Allocation>();
-        List<Allocation> allocations = new List<Allocation>();
+        static readonly string joinCodesFile = Path.Combine(Path.GetTempPath(), "relay-join-codes.txt");
         System.Random random = new System.Random();
 
         void CheckSignedIn()
@@ -74,28 +74,26 @@ namespace Unity.Services.Relay
         public Task<Allocation> CreateAllocationAsync(int maxConnections, string region = null)
         {
             CheckSignedIn();
-            var allocation = new Allocation { AllocationId = Guid.NewGuid() };
-            allocations.Add(allocation);
-            return Task.FromResult(allocation);
+            return Task.FromResult(new Allocation { AllocationId = Guid.NewGuid() });
         }
 
         public Task<string> GetJoinCodeAsync(Guid allocationId)
         {
             CheckSignedIn();
-            Allocation allocation = allocations.FirstOrDefault(a => a.AllocationId == allocationId) ?? throw new RelayServiceException("Allocation not found: " + allocationId);
             string code = new string(Enumerable.Range(0, 6).Select(i => "ABCDEFGHJKLMNPQRSTUVWXYZ23456789"[random.Next(32)]).ToArray());
-            byJoinCode[code] = allocation;
+            File.AppendAllLines(joinCodesFile, new[] { code + " " + allocationId });
             return Task.FromResult(code);
         }
 
         public Task<JoinAllocation> JoinAllocationAsync(string joinCode)
         {
             CheckSignedIn();
-            if (joinCode == null || !byJoinCode.TryGetValue(joinCode.Trim().ToUpperInvariant(), out Allocation allocation))
+            string[] line = File.Exists(joinCodesFile) ? File.ReadLines(joinCodesFile).Select(l => l.Split(' ')).FirstOrDefault(l => l[0] == joinCode?.Trim().ToUpperInvariant()) : null;
+            if (line == null)
             {
                 throw new RelayServiceException("Join code not found: " + joinCode);
             }
-            return Task.FromResult(new JoinAllocation { AllocationId = allocation.AllocationId });
+            return Task.FromResult(new JoinAllocation { AllocationId = Guid.Parse(line[1]) });
         }
     }
 }

@@ -55,12 +55,14 @@ public class CombatTests : GameTest
     public void DeathInArenaFeedsTheKillAndRespawns()
     {
         Host();
+        Play("press P", "wait 11");
         Join(1);
         Shoot(5);
         Assert.Equal(("bob", "RifleIcon", "ana"), (Text("/Canvas/KillImage(Clone)/Killer"),
             Find("/Canvas/KillImage(Clone)/Weapon").GetComponent<Image>().sprite.name, Text("/Canvas/KillImage(Clone)/Victim")));
         Assert.Equal(("1", "0"), (Text("/Canvas/p2Points"), Text("/Canvas/WhiteAlive")));
         Assert.Equal("100", Text("/Canvas/Health/Label"));
+        Assert.False(Find("/Canvas/RoundEnd").activeSelf);
         Vector3 position = Find("/player1").transform.position;
         Assert.Contains(Engine.AllObjects(), g => g.name.StartsWith("SpawnPoint_") && g.transform.position == position);
 
@@ -72,6 +74,8 @@ public class CombatTests : GameTest
     public void LastWhiteDeathInBombModeWinsForBlackAndTheHostPlaysNextRound()
     {
         Host(mode: "Bomb");
+        StartRound();
+        Play("press P");
         Join(1);
         Shoot(5);
         Assert.Null(GameObject.Find("player1"));
@@ -85,6 +89,7 @@ public class CombatTests : GameTest
         Assert.True(Find("/player1").GetComponent<FirstPersonController>().enabled);
         Assert.True(Find(Rifle).activeInHierarchy);
         Assert.Equal("1", Text("/Canvas/WhiteAlive"));
+        Assert.False(Find("/Canvas/WarmupTimer").activeSelf);
     }
 
     [Fact]
@@ -193,14 +198,20 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void AnotherPlayersReloadSoundIsHeardAndFollowsThem()
+    public void AnotherPlayersReloadSoundIsHeardAndFollowsThemAndGoesWithTheirBulletAfterTheirDelays()
     {
         Host();
         Join(1);
-        Play("rpc 1 /ServerEngine ServerRpcs PlayReloadSoundServerRpc false 1", "wait 0.05", "move /player2 5 1 10", "wait 0.05");
+        Play("rpc 1 /ServerEngine ServerRpcs PlayReloadSoundServerRpc false 1", "rpc 1 /ServerEngine ServerRpcs SpawnBulletServerRpc 0,0,0 0,1.6,18 1 false",
+            "wait 0.05", "move /player2 5 1 10", "wait 0.05");
         GameObject reload = Find("RifleReload(Clone)");
+        GameObject bullet = Find("player2 Rifle bullet");
         Assert.False(reload.GetComponent<AudioSource>().mute);
         Near(new Vector3(5, 1, 10), reload.transform.position);
+        Play("wait 3.45");
+        Assert.True(reload == null);
+        Play("wait 2.5");
+        Assert.True(bullet == null);
     }
 
     [Fact]

@@ -66,7 +66,7 @@ public class RoundTests : GameTest
     [Fact]
     public void WarmupCountsDownAndPCutsItToTenSeconds()
     {
-        Host();
+        Host(mode: "Bomb");
         Assert.Equal("Warmup: 10:00", Text("/Canvas/WarmupTimer"));
         Play("wait 2", "press P");
         WaitForText("/Canvas/WarmupTimer", "Warmup: 00:09", 2);
