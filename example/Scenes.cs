@@ -1,7 +1,7 @@
 /*
  * Builds in code what Unity would load from the project's scenes and prefabs: MenuScene, the game
- * scene (ArenaScene, and BombDefuseScene with the warmup, round timers and bomb) and its prefabs, with the names, hierarchy and
- * wiring that the scripts look up. Placeholders only: no art.
+ * scene (ArenaScene, and BombDefuseScene with the warmup, round timers and bomb) and its prefabs,
+ * with the names, hierarchy and wiring that the scripts look up. Placeholders only: no art.
  */
 using System.Reflection;
 using TMPro;
