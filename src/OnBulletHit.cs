@@ -112,7 +112,7 @@ public class OnBulletHit : NetworkBehaviour
     void Update()
     {
 
-        if (PublicVariables.teamChosen && p1KillsText == null && GameObject.Find("Canvas") != null)
+        if (p1KillsText == null && GameObject.Find("Canvas") != null)
         {
             p1KillsText = GameObject.Find("/Canvas/p1Points").GetComponent<TextMeshProUGUI>();
             p2KillsText = GameObject.Find("/Canvas/p2Points").GetComponent<TextMeshProUGUI>();

@@ -180,12 +180,12 @@ public class PlayerVariables : NetworkBehaviour
 
                         if (PublicVariables.WeaponType == "AWP")
                         {
-                            awp.SetActive(true);
+                            p.GetComponent<PlayerVariables>().awp.SetActive(true);
                             p.GetComponent<PlayerVariables>().weaponSpawned = true;
                         }
                         else
                         {
-                            rifle.SetActive(true);
+                            p.GetComponent<PlayerVariables>().rifle.SetActive(true);
                             p.GetComponent<PlayerVariables>().weaponSpawned = true;
                         }
                     }
@@ -246,18 +246,18 @@ public class PlayerVariables : NetworkBehaviour
 
                     if (weaponType == "AWP")
                     {
-                        awp.SetActive(true);
+                        p.GetComponent<PlayerVariables>().awp.SetActive(true);
                         p.GetComponent<PlayerVariables>().weaponSpawned = true;
                     }
                     else
                     {
-                        rifle.SetActive(true);
+                        p.GetComponent<PlayerVariables>().rifle.SetActive(true);
                         p.GetComponent<PlayerVariables>().weaponSpawned = true;
                     }
                 }
             }
 
-            if (!IsOwner) return;
+            if (!IsOwner) continue;
 
 
             if (weaponType == "AWP")

@@ -234,9 +234,9 @@ public class PublicVariables : NetworkBehaviour
                             name = name,
                             team = team
                         };
-                        foreach (var c in playersList)
+                        if (playersList.TrueForAll(c => c.clientId != clientId))
                         {
-                            if (c.clientId != clientId && !playersList.Contains(p))
+                            if (!playersList.Contains(p))
                             {
                                 playersList.Add(new PlayerData
                                 {
@@ -246,6 +246,8 @@ public class PublicVariables : NetworkBehaviour
                                 });
                             }
                         }
+                        team1Count = 0;
+                        team2Count = 0;
                         foreach (var c in playersList)
                         {
                             if(c.team == 1){

@@ -132,6 +132,7 @@ public class ServerRpcs : NetworkBehaviour
         else if (team == 2)
         {
             PublicVariables.team2Rounds += 1;
+            BombScript.timerIsRunning = false;
             PublicVariables.team2RoundCountText.text = PublicVariables.team2Rounds.ToString();
             PublicVariables.roundEndTextObject.SetActive(true);
             PublicVariables.roundEndTextObject.GetComponent<TextMeshProUGUI>().text = "White team won!";

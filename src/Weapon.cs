@@ -372,6 +372,7 @@ public class Weapon : MonoBehaviour
             // during the reload.
             if (scoped && AWP)
             {
+                StopCoroutine(scopeNumerator);
                 Camera.main.fieldOfView = fov;
                 animator.Play("Base Layer.GunIdle");
                 scopeShowing = false;
@@ -439,7 +440,7 @@ public class Weapon : MonoBehaviour
             yOffset = Random.Range(-3f, 3f);
         }
 
-        else
+        else if (Rifle)
         {
             xOffset = 0;
             yOffset = 0;
@@ -502,10 +503,12 @@ public class Weapon : MonoBehaviour
                     GameObject awpShootObject = Instantiate(awpShootSoundObject);
                     awpShootObject.GetComponent<AudioSource>().spatialBlend = 0;
                     serverRpcs.PlayShootingSoundServerRpc(this.transform.position, true, NetworkManager.Singleton.LocalClientId);
+                    serverRpcs.SpawnBulletServerRpc(eulerRotation, position, transform.root.GetComponent<NetworkObject>().OwnerClientId, scoped);
                     // A scoped AWP shot drops the scope right away: normal field of view, idle
                     // clip, overlay off and gun meshes back on.
                     if (scoped)
                     {
+                        StopCoroutine(scopeNumerator);
                         Camera.main.fieldOfView = fov;
                         animator.Play("Base Layer.GunIdle");
                         scopeShowing = false;
@@ -519,7 +522,6 @@ public class Weapon : MonoBehaviour
                     animator.SetTrigger("Shoot");
 
                     Effects();
-                    serverRpcs.SpawnBulletServerRpc(eulerRotation, position, transform.root.GetComponent<NetworkObject>().OwnerClientId, scoped);
                     // The AWP's next shot is ready 1.46 s later.
                     StartCoroutine(DelayShooting(1.46f));
                     readyToShoot = false;

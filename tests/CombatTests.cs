@@ -104,6 +104,15 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void KillBetweenOtherPlayersCountsWhileTheHostPicksATeam()
+    {
+        Play("type /MenuCanvas/NamePanel/NameInput ana", "click /MenuCanvas/NamePanel/Continue", "click /MenuCanvas/MainMenu/Host", "wait 0.1",
+            "connect", "connect", "rpc 1 /ServerEngine PublicVariables SpawnPlayerServerRpc 1", "rpc 2 /ServerEngine PublicVariables SpawnPlayerServerRpc 2",
+            "wait 0.1", "rpc 2 /ServerEngine ServerRpcs KillClientServerRpc 1 \"player3 Rifle bullet\" 1 2 bob");
+        Assert.Equal("1", Text("/Canvas/p3Points"));
+    }
+
+    [Fact]
     public void AwpScopeZoomsAfterThreeQuartersOfASecondUntilLetGo()
     {
         Host(weapon: "AWP");
@@ -129,6 +138,10 @@ public class CombatTests : GameTest
         Assert.Equal(90, Camera.main.fieldOfView);
         Assert.False(Find("/player1/CameraRoot/PlayerCamera/Crosshair/Scope").activeSelf);
         Assert.Equal("4", Text(Ammo));
+        Assert.True(GameObject.FindGameObjectsWithTag("bullet").Last().GetComponent<Projectile>().scoped && Spread() < 0.0001f);
+
+        Play("release Mouse1", "wait 1.5", "press Mouse0");
+        Assert.True(Spread() > 0.001f);
     }
 
     [Fact]

@@ -56,6 +56,14 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void PlayersJoiningTogetherEachShowTheirWeapon()
+    {
+        Host();
+        Play("connect", "connect", "rpc 1 /ServerEngine PublicVariables SpawnPlayerServerRpc 1", "rpc 2 /ServerEngine PublicVariables SpawnPlayerServerRpc 2", "wait 0.05");
+        Assert.True(Find("/player2/rifle").activeSelf && Find("/player3/rifle").activeSelf);
+    }
+
+    [Fact]
     public void TeammateNameTagIsBlue()
     {
         Host();
