@@ -257,7 +257,7 @@ public class PlayerVariables : NetworkBehaviour
                 }
             }
 
-            if (!IsOwner) continue;
+            if (!IsOwner || !string.IsNullOrEmpty(PublicVariables.WeaponType)) continue;
 
 
             if (weaponType == "AWP")

@@ -559,7 +559,7 @@ public class ServerRpcs : NetworkBehaviour
                 int id = Convert.ToInt32(clientId)+1;
                 clone.name = "player"+id+" bullet";
                 clone.GetComponent<Projectile>().ownerClientId = clientId;
-                clone.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId,true);
+                clone.GetComponent<NetworkObject>().SpawnWithOwnership(clientId,true);
             }
             else
             {
@@ -568,7 +568,7 @@ public class ServerRpcs : NetworkBehaviour
                 int id = Convert.ToInt32(clientId) + 1;
                 clone.name = "player" + id + " bullet";
                 clone.GetComponent<Projectile>().ownerClientId = clientId;
-                clone.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId, true);
+                clone.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
             }
 
         }
@@ -601,13 +601,13 @@ public class ServerRpcs : NetworkBehaviour
         if (AWP)
         {
             GameObject timer = Instantiate(awpShootSoundObject, position, new Quaternion());
-            timer.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId, true);
+            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
         else
         {
             GameObject timer = Instantiate(rifleBulletSound, position, new Quaternion());
-            timer.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId, true);
+            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
     }
@@ -621,13 +621,13 @@ public class ServerRpcs : NetworkBehaviour
         if (AWP)
         {
             GameObject timer = Instantiate(reloadSoundObject);
-            timer.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId, true);
+            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
         else
         {
             GameObject timer = Instantiate(rifleReloadSound);
-            timer.GetComponent<NetworkObject>().SpawnAsPlayerObject(clientId, true);
+            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
     }

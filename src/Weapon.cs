@@ -304,9 +304,9 @@ public class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// Order matters: pause stops everything, the canvas follows scopeShowing, a round that hasn't
-    /// started tears down the AWP scope, non-owners stop before reading input, and only then come
-    /// firing, scoping and reload.
+    /// Order matters: pause stops everything, the canvas follows the owner's scopeShowing, a round
+    /// that hasn't started tears down the AWP scope, non-owners stop before reading input, and only
+    /// then come firing, scoping and reload.
     /// </summary>
     void Update()
     {
@@ -319,7 +319,7 @@ public class Weapon : MonoBehaviour
             PublicVariables.canvas.SetActive(false);
         }
 
-        else
+        else if (this.transform.root.GetComponent<NetworkObject>().IsOwner)
         {
             PublicVariables.canvas.SetActive(true);
         }
@@ -352,7 +352,7 @@ public class Weapon : MonoBehaviour
         }
 
         // Only the client that owns the player object reads input. Other copies of this weapon
-        // only update the canvas and scope state.
+        // only update their scope state.
         if (!this.transform.root.GetComponent<NetworkObject>().IsOwner)
         {
             return;

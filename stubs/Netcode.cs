@@ -201,10 +201,16 @@ namespace Unity.Netcode
 
         public void Spawn(bool destroyWithScene = false)
         {
-            SpawnAsPlayerObject(0, destroyWithScene);
+            SpawnWithOwnership(0, destroyWithScene);
         }
 
+        // No player object is kept per client: nothing here reads it.
         public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false)
+        {
+            SpawnWithOwnership(clientId, destroyWithScene);
+        }
+
+        public void SpawnWithOwnership(ulong clientId, bool destroyWithScene = false)
         {
             if (!NetworkManager.Singleton.IsServer || spawned)
             {

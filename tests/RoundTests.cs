@@ -64,6 +64,15 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void AwpHostKeepsOneWeaponWhenAJoinerAsksForTheWeaponType()
+    {
+        Host(weapon: "AWP");
+        Join(1);
+        Play("rpc 1 /ServerEngine ServerRpcs GetWeaponTypeServerRpc", "wait 0.05");
+        Assert.False(Find("/player1/CameraRoot/PlayerCamera/Weapons/Rifle").activeSelf);
+    }
+
+    [Fact]
     public void TeammateNameTagIsBlue()
     {
         Host();
