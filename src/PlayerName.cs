@@ -6,14 +6,14 @@ public class PlayerName : MonoBehaviour
 {
     public GameObject player;
     Transform cameraTransform;
-    bool readFunction;
+    bool nameShown;
 
     void Start()
     {
         
     }
 
-    void MyFunction()
+    void ShowName()
     {
         cameraTransform = PublicVariables.currentCamera.transform;
         transform.LookAt(transform.position + cameraTransform.rotation * Vector3.forward, cameraTransform.rotation * Vector3.up);
@@ -32,7 +32,7 @@ public class PlayerName : MonoBehaviour
                 }
 
                 GetComponent<TextMeshProUGUI>().text = pd.name;
-                readFunction = true;
+                nameShown = true;
 
                 
             }
@@ -45,8 +45,8 @@ public class PlayerName : MonoBehaviour
         {
             if (PublicVariables.currentCamera != null)
             {
-                if (!readFunction)
-                MyFunction();
+                if (!nameShown)
+                ShowName();
             }
         }
     }

@@ -90,11 +90,11 @@ public class Projectile : NetworkBehaviour
 
             if (IsServer)
             {
-                ulong hitedClientId = hit.collider.gameObject.GetComponent<NetworkObject>().OwnerClientId;
+                ulong hitClientId = hit.collider.gameObject.GetComponent<NetworkObject>().OwnerClientId;
                 int player_Team = hit.collider.gameObject.GetComponent<PlayerVariables>().player_Team;
                 string player_Name = hit.collider.gameObject.GetComponent<PlayerVariables>().player_Name;
 
-                GameObject.Find("ServerEngine").GetComponent<ServerRpcs>().DamageClientRpc(hitedClientId, gameObject.name, GetComponent<NetworkObject>().NetworkObjectId, bulletType, player_Team, OwnerClientId, player_Name);
+                GameObject.Find("ServerEngine").GetComponent<ServerRpcs>().DamageClientRpc(hitClientId, gameObject.name, GetComponent<NetworkObject>().NetworkObjectId, bulletType, player_Team, OwnerClientId, player_Name);
             }
 
         }

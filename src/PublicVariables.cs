@@ -143,16 +143,16 @@ public class PublicVariables : NetworkBehaviour
                 name = newValue.name.ToString(),
                 team = newValue.team
             };
-            int isIn = 0;
+            int otherCount = 0;
             foreach (var c in playersList)
             {
                 if (c.clientId != newValue.clientId && !playersList.Contains(p))
                 {
-                    isIn += 1;
+                    otherCount += 1;
                 }
             }
 
-            if (isIn == (playersList.Count))
+            if (otherCount == playersList.Count)
             {
                 playersList.Add(new PlayerData
                 {
@@ -160,18 +160,18 @@ public class PublicVariables : NetworkBehaviour
                     name = newValue.name.ToString(),
                     team = newValue.team
                 });
-                int team1Countt = 0;
-                int team2Countt = 0;
+                int blackCount = 0;
+                int whiteCount = 0;
                 foreach (var c in playersList)
                 {
                     if(c.team == 1){
-                        team1Countt ++;
+                        blackCount ++;
                     }else{
-                        team2Countt ++;
+                        whiteCount ++;
                     }
                 }
-                blackAliveCountText.text = team1Countt.ToString();
-                whiteAliveCountText.text = team2Countt.ToString();
+                blackAliveCountText.text = blackCount.ToString();
+                whiteAliveCountText.text = whiteCount.ToString();
             }
         };
     }
@@ -191,21 +191,21 @@ public class PublicVariables : NetworkBehaviour
     [ClientRpc]
     void GetPlayerNamesClientRpc(ulong clientId, string name, int team, ulong joinerId)
     {
-        bool shouldExit = false;
+        bool playerFound = false;
         if (NetworkManager.Singleton.LocalClientId != joinerId) return;
-        var objectsT = FindObjectsOfType<GameObject>();
-        foreach (var obj in objectsT)
+        var objects = FindObjectsOfType<GameObject>();
+        foreach (var obj in objects)
         {
             if (obj.activeInHierarchy && obj.GetComponent<NetworkObject>() != null)
             {
                 if (obj.GetComponent<NetworkObject>().OwnerClientId == clientId && obj.GetComponent<PlayerVariables>() != null)
                 {
-                    shouldExit = true;
+                    playerFound = true;
                 }
             }
         }
 
-        if (!shouldExit) return;
+        if (!playerFound) return;
 
         var players = GameObject.FindGameObjectsWithTag("Player");
         foreach (var obj in players)

@@ -474,8 +474,8 @@ public class ServerRpcs : NetworkBehaviour
             foreach (var plr in PublicVariables.playersList)
             {
                 int id = Convert.ToInt32(clientId) + 1;
-                var corpsTeam = GameObject.Find("player" + id.ToString()).GetComponent<PlayerVariables>().player_Team;
-                    if (bulletId == plr.clientId && corpsTeam == plr.team)
+                var corpseTeam = GameObject.Find("player" + id.ToString()).GetComponent<PlayerVariables>().player_Team;
+                    if (bulletId == plr.clientId && corpseTeam == plr.team)
                 {
                     damage /= 2;
                     damageAfter /= 2;
@@ -600,14 +600,14 @@ public class ServerRpcs : NetworkBehaviour
         if (!IsServer) { return; }
         if (AWP)
         {
-            GameObject timer = Instantiate(awpShootSoundObject, position, new Quaternion());
-            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
+            GameObject sound = Instantiate(awpShootSoundObject, position, new Quaternion());
+            sound.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
         else
         {
-            GameObject timer = Instantiate(rifleBulletSound, position, new Quaternion());
-            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
+            GameObject sound = Instantiate(rifleBulletSound, position, new Quaternion());
+            sound.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
     }
@@ -620,14 +620,14 @@ public class ServerRpcs : NetworkBehaviour
 
         if (AWP)
         {
-            GameObject timer = Instantiate(reloadSoundObject);
-            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
+            GameObject sound = Instantiate(reloadSoundObject);
+            sound.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
         else
         {
-            GameObject timer = Instantiate(rifleReloadSound);
-            timer.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
+            GameObject sound = Instantiate(rifleReloadSound);
+            sound.GetComponent<NetworkObject>().SpawnWithOwnership(clientId, true);
         }
             
     }
