@@ -37,7 +37,7 @@ public class Projectile : NetworkBehaviour
     {
         if (awpBullet)
         {
-            gameObject.name = "player" + ((OwnerClientId + 1)).ToString() + " AWP bullet";
+            gameObject.name = "player" + (OwnerClientId + 1).ToString() + " AWP bullet";
         }
         else if (rifleBullet)
         {

@@ -279,10 +279,6 @@ public class PublicVariables : NetworkBehaviour
         gameCode.text = joinCode;
         defaultCamera = GameObject.Find("Camera");
 
-        if (!IsSpawned)
-        {
-            var clientId = NetworkManager.Singleton.LocalClientId;
-        }
         menuCanvas = m_MenuCanvas;
         canvas = m_canvas;
         roundEndTextObject = m_roundEndTextObject;

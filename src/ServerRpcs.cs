@@ -292,7 +292,7 @@ public class ServerRpcs : NetworkBehaviour
         {
             if (player.GetComponent<NetworkObject>().OwnerClientId == clientId)
             {
-                int id = Convert.ToInt32((clientId+1).ToString());
+                int id = Convert.ToInt32(clientId) + 1;
 
                 if(GameObject.Find("player"+id).GetComponent<NetworkObject>().IsSpawned)
                     player.GetComponent<NetworkObject>().Despawn(true);

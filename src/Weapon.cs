@@ -486,7 +486,7 @@ public class Weapon : MonoBehaviour
                 {
                     StartCoroutine(DelayShootingEmptyClip(0.4f));
                     readyToShoot = false;
-                    GameObject emptyClipObject = Instantiate(emptyClipSoundObject);
+                    Instantiate(emptyClipSoundObject);
                 }
             }
 
@@ -531,7 +531,7 @@ public class Weapon : MonoBehaviour
                 {
                     StartCoroutine(DelayShootingEmptyClip(1f));
                     readyToShoot = false;
-                    GameObject emptyClipObject = Instantiate(emptyClipSoundObject);
+                    Instantiate(emptyClipSoundObject);
                 }
             }
     }
