@@ -6,9 +6,6 @@ using Xunit;
 
 public class CombatTests : GameTest
 {
-    const string Ammo = "/player1/CameraRoot/PlayerCamera/Hud/Ammo/Counter/Current";
-    const string Rifle = "/player1/CameraRoot/PlayerCamera/Weapons/Rifle";
-
     [Fact]
     public void FiringSpendsAmmoAtTheFireRateWithRecoilAndFlash()
     {

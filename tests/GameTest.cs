@@ -16,6 +16,8 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected List<string> log = new List<string>();
+    protected const string Ammo = "/player1/CameraRoot/PlayerCamera/Hud/Ammo/Counter/Current";
+    protected const string Rifle = "/player1/CameraRoot/PlayerCamera/Weapons/Rifle";
 
     static Dictionary<FieldInfo, object> firstValues;
 

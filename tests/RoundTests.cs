@@ -14,7 +14,7 @@ public class RoundTests : GameTest
         Assert.True(player.GetComponent<FirstPersonController>().enabled);
         Assert.Same(Camera.main, PublicVariables.currentCamera);
         Assert.Equal(player, Camera.main.transform.root.gameObject);
-        Assert.True(Find("/player1/CameraRoot/PlayerCamera/Weapons/Rifle").activeInHierarchy);
+        Assert.True(Find(Rifle).activeInHierarchy);
         Assert.False(Find("/Main Camera").activeSelf);
         Assert.False(Find("/TeamCanvas").activeSelf);
         Assert.Equal("1", Text("/Canvas/WhiteAlive"));
@@ -39,8 +39,8 @@ public class RoundTests : GameTest
 
         Play("click /MenuCanvas/MainMenu/Host", "wait 0.1", "click /TeamCanvas/White", "wait 0.1");
         Assert.True(Find("/player1/CameraRoot/PlayerCamera/Weapons/AWP").activeInHierarchy);
-        Assert.False(Find("/player1/CameraRoot/PlayerCamera/Weapons/Rifle").activeInHierarchy);
-        Assert.Equal("5", Text("/player1/CameraRoot/PlayerCamera/Hud/Ammo/Counter/Current"));
+        Assert.False(Find(Rifle).activeInHierarchy);
+        Assert.Equal("5", Text(Ammo));
     }
 
     [Fact]
@@ -69,7 +69,7 @@ public class RoundTests : GameTest
         Host(weapon: "AWP");
         Join(1);
         Play("rpc 1 /ServerEngine ServerRpcs GetWeaponTypeServerRpc", "wait 0.05");
-        Assert.False(Find("/player1/CameraRoot/PlayerCamera/Weapons/Rifle").activeSelf);
+        Assert.False(Find(Rifle).activeSelf);
     }
 
     [Fact]
@@ -99,13 +99,13 @@ public class RoundTests : GameTest
         Host(mode: "Bomb");
         Play("press P", "wait 11", "press Mouse0");
         Assert.Equal("4", Text("/Canvas/RoundStartTimer"));
-        Assert.Equal("30", Text("/player1/CameraRoot/PlayerCamera/Hud/Ammo/Counter/Current"));
+        Assert.Equal("30", Text(Ammo));
 
         WaitForText("/Canvas/BombTimer", "1:00", 5.5f);
         Assert.Contains("Round started!", log);
         Assert.False(Find("/Canvas/RoundStartTimer").activeSelf);
         Play("press Mouse0");
-        Assert.Equal("29", Text("/player1/CameraRoot/PlayerCamera/Hud/Ammo/Counter/Current"));
+        Assert.Equal("29", Text(Ammo));
     }
 
     [Fact]
